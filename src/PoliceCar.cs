@@ -48,10 +48,10 @@ public class PoliceCar : MonoBehaviour
     public void FollowPlayer()
     {
         GetComponent<AudioSource>().Play();
-        if (isInstructionShown)
+        if (!isInstructionShown)
         {
             LevelManager.Instance.ShowInstruction(3);
-            isInstructionShown = false;
+            isInstructionShown = true;
         }
         nav.isStopped = false;
         CanFollowPlayer = true;
