@@ -229,8 +229,9 @@ public class JobTests
         RunUntil(() => !s.playerControles.activeSelf, 6);
         Assert.True(s.thiefKnockedDown.activeSelf);
         Assert.True(s.carHitCamera.activeSelf);
+        Engine.Run(3.9f);
         Assert.Equal(100f, s.fpsPlayer.hitPoints);
-        Engine.Run(4f);
+        Engine.Run(0.2f);
         Assert.Equal(0f, s.fpsPlayer.hitPoints);
         Assert.Equal(0.1f, s.thiefKnockedDown.GetComponent<Animator>().speed);
         Assert.False(s.policeCar.GetComponent<NavMeshAgent>().enabled);
