@@ -92,10 +92,8 @@ namespace UnityEngine
             }
         }
 
-        internal static IEnumerable<GameObject> Live() => objects.Where(go => !go.destroyed);
-
         static List<Behaviour> Behaviours() =>
-            Live().Where(go => go.activeInHierarchy).SelectMany(go => go.components.OfType<Behaviour>()).ToList();
+            objects.Where(go => go.activeInHierarchy).SelectMany(go => go.components.OfType<Behaviour>()).ToList();
 
         static void SendAll(string message)
         {
@@ -287,7 +285,7 @@ namespace UnityEngine
         /// </summary>
         static void Physics()
         {
-            List<BoxCollider> boxes = Live().Where(go => go.activeInHierarchy)
+            List<BoxCollider> boxes = objects.Where(go => go.activeInHierarchy)
                 .SelectMany(go => go.components.OfType<BoxCollider>()).Where(c => c.enabled).ToList();
             var now = new Dictionary<(int, int), (BoxCollider, BoxCollider)>();
             for (int i = 0; i < boxes.Count; i++)

@@ -34,16 +34,17 @@ namespace UnityEngine
             copy.transform.SetParent(parent);
             copy.transform.position = position;
             copy.transform.rotation = rotation;
+            copy.transform.localScale = original.transform.localScale;
             return copy;
         }
 
         /// <summary>Finds the components of the type on active objects only.</summary>
         public static T[] FindObjectsOfType<T>() where T : Object =>
-            Engine.Live().Where(go => go.activeInHierarchy).SelectMany(go => go.components.OfType<T>()).ToArray();
+            Engine.objects.Where(go => go.activeInHierarchy).SelectMany(go => go.components.OfType<T>()).ToArray();
 
         /// <summary>Finds a component of the type on an active object only.</summary>
         public static Object FindObjectOfType(Type type) =>
-            Engine.Live().Where(go => go.activeInHierarchy).SelectMany(go => go.components).FirstOrDefault(type.IsInstanceOfType);
+            Engine.objects.Where(go => go.activeInHierarchy).SelectMany(go => go.components).FirstOrDefault(type.IsInstanceOfType);
     }
 
     public sealed class GameObject : Object
@@ -61,7 +62,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get; }
-        public GameObject gameObject => this;
         public bool activeSelf => active;
         public bool activeInHierarchy => active && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
