@@ -92,8 +92,9 @@ namespace UnityEngine
             }
         }
 
-        static List<Behaviour> Behaviours() =>
-            objects.Where(go => go.activeInHierarchy).SelectMany(go => go.components.OfType<Behaviour>()).ToList();
+        internal static IEnumerable<Component> ActiveComponents() => objects.Where(go => go.activeInHierarchy).SelectMany(go => go.components);
+
+        static List<Behaviour> Behaviours() => ActiveComponents().OfType<Behaviour>().ToList();
 
         static void SendAll(string message)
         {
@@ -285,8 +286,7 @@ namespace UnityEngine
         /// </summary>
         static void Physics()
         {
-            List<BoxCollider> boxes = objects.Where(go => go.activeInHierarchy)
-                .SelectMany(go => go.components.OfType<BoxCollider>()).Where(c => c.enabled).ToList();
+            List<BoxCollider> boxes = ActiveComponents().OfType<BoxCollider>().Where(c => c.enabled).ToList();
             var now = new Dictionary<(int, int), (BoxCollider, BoxCollider)>();
             for (int i = 0; i < boxes.Count; i++)
             {

@@ -40,11 +40,11 @@ namespace UnityEngine
 
         /// <summary>Finds the components of the type on active objects only.</summary>
         public static T[] FindObjectsOfType<T>() where T : Object =>
-            Engine.objects.Where(go => go.activeInHierarchy).SelectMany(go => go.components.OfType<T>()).ToArray();
+            Engine.ActiveComponents().OfType<T>().ToArray();
 
         /// <summary>Finds a component of the type on an active object only.</summary>
         public static Object FindObjectOfType(Type type) =>
-            Engine.objects.Where(go => go.activeInHierarchy).SelectMany(go => go.components).FirstOrDefault(type.IsInstanceOfType);
+            Engine.ActiveComponents().FirstOrDefault(type.IsInstanceOfType);
     }
 
     public sealed class GameObject : Object
