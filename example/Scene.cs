@@ -155,7 +155,7 @@ public class Scene
         r.moneyText = Make("MoneyText", canvas, typeof(Text));
         r.moneyText.GetComponent<Text>().text = "0";
         r.inventoryButton = Make("InventoryButton", canvas);
-        Make("Fill", r.inventoryButton, new Vector3(0, 0, 0), typeof(Image)).transform.localScale = new Vector3(1, 0, 1);
+        Make("Fill", r.inventoryButton, typeof(Image)).transform.localScale = new Vector3(1, 0, 1);
         r.inventoryPanel = inventoryPanel = Make("InventoryPanel", canvas);
         r.inventoryButtonParent = inventoryRows = Make("Rows", inventoryPanel);
         r.InfoPanel = Make("InfoPanel", canvas);
