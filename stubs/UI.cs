@@ -45,8 +45,7 @@ namespace UnityEngine.AI
         public float speed = 3.5f;
         public bool isStopped;
         bool hasPath;
-
-        public Vector3 destination { get; private set; }
+        Vector3 destination;
 
         public bool SetDestination(Vector3 target)
         {
