@@ -230,7 +230,7 @@ namespace UnityEngine
         internal static GameObject Clone(GameObject original)
         {
             var map = new Dictionary<Object, Object>();
-            GameObject copy = CopyTree(original, map);
+            GameObject copy = CopyTree(original, null, map);
             copy.name = original.name + "(Clone)";
             copy.transform.position = original.transform.position;
             copy.transform.rotation = original.transform.rotation;
@@ -257,10 +257,11 @@ namespace UnityEngine
             return copy;
         }
 
-        static GameObject CopyTree(GameObject original, Dictionary<Object, Object> map)
+        static GameObject CopyTree(GameObject original, Transform parent, Dictionary<Object, Object> map)
         {
             var copy = new GameObject(original.name) { tag = original.tag, layer = original.layer, active = false };
             map[original] = copy;
+            copy.transform.SetParent(parent);
             copy.transform.localPosition = original.transform.localPosition;
             copy.transform.localRotation = original.transform.localRotation;
             copy.transform.localScale = original.transform.localScale;
@@ -268,14 +269,7 @@ namespace UnityEngine
             foreach (Component c in original.components.Where(c => !(c is Transform)))
                 map[c] = copy.Attach((Component)Activator.CreateInstance(c.GetType(), true));
             foreach (Transform child in original.transform.children)
-            {
-                GameObject childCopy = CopyTree(child.gameObject, map);
-                childCopy.transform.SetParent(copy.transform);
-                childCopy.transform.localPosition = child.localPosition;
-                childCopy.transform.localRotation = child.localRotation;
-                childCopy.transform.localScale = child.localScale;
-                childCopy.active = child.gameObject.active;
-            }
+                CopyTree(child.gameObject, copy.transform, map).active = child.gameObject.active;
             return copy;
         }
 
