@@ -20,7 +20,7 @@ public class Charactor : MonoBehaviour
 
     void Update()
     {
-        // PlayerDetection pushes the deadline on while anything stays in the trigger; once it has
+        // PlayerDetection pushes the deadline on while the player stays in the trigger; once it has
         // passed, the player is taken as gone even if no exit came.
         if (isPlayerStay && Time.time > timeToPlayerRangeToggle)
         {

@@ -58,12 +58,11 @@ public class PlayerDetection : MonoBehaviour
     }
 
     /// <summary>
-    /// Unlike enter and exit, this does not check the Player tag, so any collider inside the
-    /// trigger keeps the stay flag set.
+    /// While the player stays inside the trigger, the stay flag is kept set.
     /// </summary>
     void OnTriggerStay(Collider other)
     {
-        if (transform.parent.GetComponent<Charactor>())
+        if (other.CompareTag("Player") && transform.parent.GetComponent<Charactor>())
         {
             transform.parent.GetComponent<Charactor>().isPlayerStay = true;
             // Pushes the toggle deadline three seconds past the current frame, so it only falls

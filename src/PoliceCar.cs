@@ -32,8 +32,8 @@ public class PoliceCar : MonoBehaviour
         nav = GetComponent<NavMeshAgent>();
         target = ReferanceManager.Instance.FPSplayer;
         // Each coroutine is created once and kept, so Stop/StartCoroutine resume the same iterator
-        // instead of starting a fresh one; once its loop has ended, starting it again does
-        // nothing.
+        // instead of starting a fresh one; FollowPlayer makes a fresh home coroutine, since one
+        // that has already arrived would do nothing when started again.
         corotineFollowPlayer = followPlayerDestination();
         corotineGoToHome = GotoHomePoint();
 
@@ -56,6 +56,7 @@ public class PoliceCar : MonoBehaviour
         nav.isStopped = false;
         CanFollowPlayer = true;
         StopCoroutine(corotineGoToHome);
+        corotineGoToHome = GotoHomePoint();
         StartCoroutine(corotineFollowPlayer);
     }
 

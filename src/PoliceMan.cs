@@ -97,12 +97,12 @@ public class PoliceMan : MonoBehaviour
                 else
                 {
                     // When the player leaves the house mid-chase, the arrest collider is turned
-                    // off and the chase drops to idle. Only the state field changes, so checkState
-                    // is not run and the agent is not stopped here.
+                    // off and the chase drops to idle, which stops the agent and the walk.
                     if (currentState == CharactorStates.Chaseing)
                     {
                         transform.GetChild(0).GetComponent<BoxCollider>().enabled = false;
                         currentState = CharactorStates.Idel;
+                        checkState();
                     }
                     
                 }
@@ -119,8 +119,8 @@ public class PoliceMan : MonoBehaviour
         // animation would normally write the bone, keeping the spine turned by 28 degrees on Y.
         if (!GetComponent<Animator>().enabled)
         {
-            ReferanceManager.Instance.Spine2.transform.localRotation = Quaternion.Euler(ReferanceManager.Instance.Spine2.transform.localRotation.x,
-                28, ReferanceManager.Instance.Spine2.transform.localRotation.z);
+            ReferanceManager.Instance.Spine2.transform.localRotation = Quaternion.Euler(ReferanceManager.Instance.Spine2.transform.localEulerAngles.x,
+                28, ReferanceManager.Instance.Spine2.transform.localEulerAngles.z);
         }
         
     }

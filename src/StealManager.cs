@@ -332,7 +332,7 @@ public class StealManager : Singleton<StealManager>
 
     public void StorageBtnClick() {
         GameObject g;
-        if (itemsInBag.Count < 0 && itemsCarBox.Count < 0) {
+        if (itemsInBag.Count == 0 && itemsCarBox.Count == 0) {
             return;
         }
         ReferanceManager.instance.levelManager.CallTogglePause(true);
@@ -430,7 +430,8 @@ public class StealManager : Singleton<StealManager>
     /// <summary>
     /// Moves one copy between the bag and the box and shifts its weight; for example, weight 2
     /// lowers bag weight by 2 and raises box weight by 2. The box entry gets its own new Item
-    /// sharing the template GameObject.
+    /// sharing the template GameObject. A copy that would take the receiving store past its
+    /// maximum weight is not moved.
     /// </summary>
     public void OnMoveBtnClick(int key, GameObject sender,bool isBag) {
             if (isBag) {
@@ -438,6 +439,9 @@ public class StealManager : Singleton<StealManager>
                     return;
                 }
                 var temp = itemsInBag[key].item.GetComponent<StealableItem>().itemWaight;
+                if (currentBoxWeight + temp > maxBoxWeight) {
+                    return;
+                }
                 if (itemsInBag[key].quantity > 1) {
                     if (itemsCarBox.ContainsKey(key)) {
                         itemsCarBox[key].quantity += 1;
@@ -463,6 +467,9 @@ public class StealManager : Singleton<StealManager>
             }
             else {
                 var temp = itemsCarBox[key].item.GetComponent<StealableItem>().itemWaight;
+                if (currentBagWeight + temp > maxBagWeight) {
+                    return;
+                }
                 if (itemsCarBox[key].quantity > 1) {
                     if (itemsInBag.ContainsKey(key)) {
                         itemsInBag[key].quantity += 1;
@@ -592,7 +599,7 @@ public class StealManager : Singleton<StealManager>
     /// A plain data holder for one stack: the template GameObject, the count and the display data.
     /// It is created with new, not added as a component.
     /// </summary>
-    class Item : MonoBehaviour {
+    class Item {
         public GameObject item;
         public int quantity;
         public Sprite itemIcon;

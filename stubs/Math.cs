@@ -74,6 +74,19 @@ namespace UnityEngine
 
         public static Quaternion Euler(Vector3 euler) => Euler(euler.x, euler.y, euler.z);
 
+        /// <summary>The angles in degrees that Euler turns back into this rotation.</summary>
+        public Vector3 eulerAngles
+        {
+            get
+            {
+                double degrees = 180.0 / Math.PI;
+                return new Vector3(
+                    (float)(Math.Asin(Math.Clamp(2 * (w * x - y * z), -1.0, 1.0)) * degrees),
+                    (float)(Math.Atan2(2 * (x * z + w * y), 1 - 2 * (x * x + y * y)) * degrees),
+                    (float)(Math.Atan2(2 * (x * y + w * z), 1 - 2 * (x * x + z * z)) * degrees));
+            }
+        }
+
         /// <summary>Faces the direction with the world up kept up.</summary>
         public static Quaternion LookRotation(Vector3 forward)
         {

@@ -174,6 +174,8 @@ public class JobTests
     public void CarStorage_MovesSingleCopiesBetweenBagAndBox_ShowableStays()
     {
         Scene s = Scene.Load();
+        s.stealManager.StorageBtnClick();
+        Assert.False(s.levelManager.isPaused);
         s.laptop.PickUpItem();
         s.laptop2.PickUpItem();
         s.tv.PickUpItem();

@@ -165,5 +165,11 @@ public class RuleTests
         Assert.False(s.policeCar.GetComponent<AudioSource>().isPlaying);
         RunUntil(() => s.policeCar.GetComponent<UnityEngine.AI.NavMeshAgent>().isStopped, 10);
         Assert.True(Vector3.Distance(s.policeCar.transform.position, s.policeCar.HomePoint.transform.position) <= 4);
+
+        s.policeCar.FollowPlayer();
+        Engine.Run(2f);
+        s.policeCar.StopFollowPlayer();
+        RunUntil(() => s.policeCar.GetComponent<UnityEngine.AI.NavMeshAgent>().isStopped, 10);
+        Assert.True(Vector3.Distance(s.policeCar.transform.position, s.policeCar.HomePoint.transform.position) <= 4);
     }
 }
