@@ -151,9 +151,7 @@ public class PoliceCar : MonoBehaviour
         if (other.CompareTag("NPCDetection") && !LevelManager.Instance.isPlayerInCar && !LevelManager.Instance.isplayerInHouse)
         {
             ReferanceManager.Instance.playerControles.SetActive(false);
-            Vector3 transPos = ReferanceManager.Instance.FPSplayer.transform.position;
-            
-            ReferanceManager.Instance.TheifForCarHit.transform.position = transPos;
+            ReferanceManager.Instance.TheifForCarHit.transform.position = ReferanceManager.Instance.FPSplayer.transform.position;
             ReferanceManager.Instance.TheifForCarHit.SetActive(true);
 
             ReferanceManager.Instance.camCarHit.gameObject.SetActive(true);

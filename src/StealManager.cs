@@ -50,9 +50,7 @@ public class StealManager : Singleton<StealManager>
         }
         if (!isShowable) {
             if (itemsInBag.ContainsKey(key)) {
-                int q = itemsInBag[key].quantity;
-                q++;
-                itemsInBag[key].quantity = q;
+                itemsInBag[key].quantity++;
                 // Only the first copy of a key stays as the entry's template; later copies are
                 // hidden now and destroyed after five seconds, since drops clone the template
                 // instead.
@@ -198,7 +196,6 @@ public class StealManager : Singleton<StealManager>
         ReferanceManager.instance.mainCanvas.GetComponent<Canvas>().renderMode = RenderMode.ScreenSpaceOverlay;
         ReferanceManager.instance.infoPanelCamera.GetComponent<Camera>().enabled = false;
         ReferanceManager.instance.InfoPanel.SetActive(false);
-        var s = ReferanceManager.instance.InfoObjectParent.transform.GetChild(0).GetComponent<StealableItem>().key;
         Destroy(ReferanceManager.instance.InfoObjectParent.transform.GetChild(0).gameObject);
         canRotateinfoObjectParent = false;
     } 
@@ -447,8 +444,7 @@ public class StealManager : Singleton<StealManager>
                         itemsCarBox[key].quantity += 1;
                     }
                     else {
-                        var t = new Item(itemsInBag[key].item, 1, itemsInBag[key].itemIcon, itemsInBag[key].price, itemsInBag[key].itemName);
-                        itemsCarBox.Add(key, t);
+                        itemsCarBox.Add(key, new Item(itemsInBag[key].item, 1, itemsInBag[key].itemIcon, itemsInBag[key].price, itemsInBag[key].itemName));
                     }
                     itemsInBag[key].quantity--;
                 }
@@ -457,8 +453,7 @@ public class StealManager : Singleton<StealManager>
                         itemsCarBox[key].quantity += 1;
                     }
                     else {
-                    var t = new Item(itemsInBag[key].item, 1, itemsInBag[key].itemIcon, itemsInBag[key].price, itemsInBag[key].itemName);
-                    itemsCarBox.Add(key, t);
+                    itemsCarBox.Add(key, new Item(itemsInBag[key].item, 1, itemsInBag[key].itemIcon, itemsInBag[key].price, itemsInBag[key].itemName));
                     }
                     itemsInBag.Remove(key);
                 }
@@ -475,8 +470,7 @@ public class StealManager : Singleton<StealManager>
                         itemsInBag[key].quantity += 1;
                     }
                     else {
-                        var t = new Item(itemsCarBox[key].item, 1, itemsCarBox[key].itemIcon, itemsCarBox[key].price, itemsCarBox[key].itemName);
-                        itemsInBag.Add(key, t);
+                        itemsInBag.Add(key, new Item(itemsCarBox[key].item, 1, itemsCarBox[key].itemIcon, itemsCarBox[key].price, itemsCarBox[key].itemName));
                     }
                     itemsCarBox[key].quantity--;
                 }
@@ -485,8 +479,7 @@ public class StealManager : Singleton<StealManager>
                         itemsInBag[key].quantity += 1;
                     }
                     else {
-                    var t = new Item(itemsCarBox[key].item, 1, itemsCarBox[key].itemIcon, itemsCarBox[key].price, itemsCarBox[key].itemName);
-                    itemsInBag.Add(key, t);
+                    itemsInBag.Add(key, new Item(itemsCarBox[key].item, 1, itemsCarBox[key].itemIcon, itemsCarBox[key].price, itemsCarBox[key].itemName));
                     }
                     itemsCarBox.Remove(key);
                 }
