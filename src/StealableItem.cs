@@ -41,8 +41,8 @@ public class StealableItem : MonoBehaviour
             // For non-cash items, price and weight come from the steal manager's table indexed by
             // key, x being price and y being weight. Inspector values are overwritten, and the key
             // must be a valid index.
-            price = (int)Singleton<StealManager>.Instance.itemSpecs[key].x;
-            itemWaight = (int)Singleton<StealManager>.Instance.itemSpecs[key].y;
+            price = (int)StealManager.Instance.itemSpecs[key].x;
+            itemWaight = (int)StealManager.Instance.itemSpecs[key].y;
         }
         // Requires an Outline component on the same object, otherwise Start throws.
         GetComponent<Outline>().enabled = false;
