@@ -58,7 +58,7 @@ public class PoliceMan : MonoBehaviour
 
 
     }
-    float t;
+    float navMeshDestinationTime;
     // Update is called once per frame
     void Update()
     {
@@ -70,9 +70,9 @@ public class PoliceMan : MonoBehaviour
             // path recalculation.
             if (currentState != CharactorStates.Idel)
             {
-                if (t <= Time.time)
+                if (navMeshDestinationTime <= Time.time)
                 {
-                    t = Time.time + 1f;
+                    navMeshDestinationTime = Time.time + 1f;
                     SetDestination();
                 }
 

@@ -435,8 +435,8 @@ public class StealManager : Singleton<StealManager>
                 if (itemsInBag[key].item.GetComponent<StealableItem>().isShowable) {
                     return;
                 }
-                var temp = itemsInBag[key].item.GetComponent<StealableItem>().itemWaight;
-                if (currentBoxWeight + temp > maxBoxWeight) {
+                var weight = itemsInBag[key].item.GetComponent<StealableItem>().itemWaight;
+                if (currentBoxWeight + weight > maxBoxWeight) {
                     return;
                 }
                 if (itemsInBag[key].quantity > 1) {
@@ -457,12 +457,12 @@ public class StealManager : Singleton<StealManager>
                     }
                     itemsInBag.Remove(key);
                 }
-                currentBagWeight -= temp;
-                currentBoxWeight += temp;
+                currentBagWeight -= weight;
+                currentBoxWeight += weight;
             }
             else {
-                var temp = itemsCarBox[key].item.GetComponent<StealableItem>().itemWaight;
-                if (currentBagWeight + temp > maxBagWeight) {
+                var weight = itemsCarBox[key].item.GetComponent<StealableItem>().itemWaight;
+                if (currentBagWeight + weight > maxBagWeight) {
                     return;
                 }
                 if (itemsCarBox[key].quantity > 1) {
@@ -483,8 +483,8 @@ public class StealManager : Singleton<StealManager>
                     }
                     itemsCarBox.Remove(key);
                 }
-                currentBagWeight += temp;
-                currentBoxWeight -= temp;
+                currentBagWeight += weight;
+                currentBoxWeight -= weight;
             }
         // Rebuilds both lists so quantities and row listeners match the changed dictionaries.
         StorageBtnClick();
